@@ -45,7 +45,7 @@ namespace SyriNor
                     // login, logout, profile or share calls.
                     var chooseResult = await ChoosePlatformBroker.ChooseAsync(_clients);
 
-                    if (chooseResult.ChooseStatus == ChoosePlatformStatus.Success)
+                    if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                     {
                         var _client = chooseResult.SelectedClient;
                         if (_client != null)
@@ -87,7 +87,7 @@ namespace SyriNor
                     // just as for a cancel.
                     var chooseResult = await ChoosePlatformBroker.ChooseAsync(_clients);
 
-                    if (chooseResult.ChooseStatus == ChoosePlatformStatus.Success)
+                    if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                     {
                         var _client = chooseResult.SelectedClient;
                         if (_client != null)
@@ -128,7 +128,7 @@ namespace SyriNor
                 {
                     var chooseResult = await ChoosePlatformBroker.ChooseAsync(_clients);
 
-                    if (chooseResult.ChooseStatus == ChoosePlatformStatus.Success)
+                    if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                     {
                         var _client = chooseResult.SelectedClient;
                         if (_client != null)
@@ -218,7 +218,7 @@ namespace SyriNor
                 // No client check is made here, so callers must run CheckClients first.
                 var chooseResult = await ChoosePlatformBroker.ChooseAsync(_clients);
 
-                if (chooseResult.ChooseStatus == ChoosePlatformStatus.Success)
+                if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                 {
                     var _client = chooseResult.SelectedClient;
                     if (_client != null)

@@ -179,7 +179,7 @@ namespace SyriNor
                     if (isEditable)
                     {
                         var editeResult = await ShareEditBroker.EditContentAsync(data);
-                        if (editeResult.EditStatus != ShareEditStatus.Success)
+                        if (editeResult.EditStatus != ShareEditStatus.Completed)
                         {
                             shareResult.Status =
                                 editeResult.EditStatus == ShareEditStatus.UserCanceled

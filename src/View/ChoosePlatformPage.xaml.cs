@@ -72,8 +72,6 @@ namespace SyriNor.View
             try
             {
                 InitializeComponent();
-                // The handler is added and never removed, so it stays attached after the page is
-                // left.
                 HardwareButtons.BackPressed += HardwareButtons_BackPressed;
             }
             catch(Exception ex)
@@ -151,6 +149,7 @@ namespace SyriNor.View
         {
             try
             {
+                HardwareButtons.BackPressed -= HardwareButtons_BackPressed;
                 // Reports only once per choice: the flags are reset before the broker is called
                 // back.
                 if (ChoosePlatformBroker.ChooseInProgress && _chooseFinished)

@@ -81,6 +81,7 @@ namespace SyriNor.View
         {
             try
             {
+                HardwareButtons.BackPressed -= HardwareButtons_BackPressed;
                 // The result is handed over only once a terminal status has been recorded and a
                 // broker session is active; leaving the page mid-flow keeps the session open.
                 if (!WebAuthenticationBroker.AuthenticationInProgress || !this.authenticationFinished)

@@ -97,6 +97,7 @@ namespace SyriNor.View
         {
             try
             {
+                Windows.Phone.UI.Input.HardwareButtons.BackPressed -= HardwareButtons_BackPressed;
                 // Reports to the broker only once an outcome is set by Back, share or failure;
                 // other navigations away leave the session open.
                 if (!ShareEditBroker.ShareEditInProgress || !_editFinished)
