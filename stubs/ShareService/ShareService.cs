@@ -33,7 +33,6 @@ namespace ShareService
         private readonly WebApplication _app;
         private readonly object _sync = new object();
         private readonly Dictionary<string, string> _entityKeys = new Dictionary<string, string>();
-        private readonly Dictionary<string, int> _asked = new Dictionary<string, int>();
         private readonly Dictionary<string, string> _deviceUids = new Dictionary<string, string>();
         private readonly Dictionary<string, User> _signIns = new Dictionary<string, User>();
 
@@ -41,6 +40,11 @@ namespace ShareService
         /// The users that signed in, by "platform/uid".
         /// </summary>
         public Dictionary<string, User> Users { get; } = new Dictionary<string, User>();
+
+        /// <summary>
+        /// How often each "appkey/descriptor" asked for its entity key.
+        /// </summary>
+        public Dictionary<string, int> Asked { get; } = new Dictionary<string, int>();
 
         /// <summary>
         /// The usage counts uploaded so far, added up by key.
@@ -159,12 +163,12 @@ namespace ShareService
             {
                 _entityKeys[key] = "ek" + Random(12);
             }
-            _asked[key] = _asked.GetValueOrDefault(key) + 1;
+            Asked[key] = Asked.GetValueOrDefault(key) + 1;
             if (!_deviceUids.ContainsKey(udid))
             {
                 _deviceUids[udid] = "u" + Random(9);
             }
-            return new { st = "200", ek = _entityKeys[key], uid = _deviceUids[udid], pv = _asked[key] };
+            return new { st = "200", ek = _entityKeys[key], uid = _deviceUids[udid], pv = Asked[key] };
         }
 
         /// <summary>
