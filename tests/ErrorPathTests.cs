@@ -91,7 +91,7 @@ namespace SyriNor.Tests
             Assert.Equal(5030, empty.Error.Code);
             Assert.Equal(ShareStatus.Success, longText.Status);
             List<Dictionary<string, string>> posts = _phone.UserOf("sina", login).Posts;
-            Assert.Equal(new string('x', 140), posts[posts.Count - 1]["ct"]);
+            Assert.Equal(new string('x', 140), posts[^1]["ct"]);
         }
 
         [Fact]

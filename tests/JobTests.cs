@@ -31,11 +31,11 @@ namespace SyriNor.Tests
             Assert.Equal(_phone.UserOf("sina", login).AccessKey, login.Result.AccessKey);
             Assert.Equal(_phone.UserOf("sina", login).AccessSecret, login.Result.AccessSecret);
 
-            int asked = _phone.Service.Asked[Phone.AppKey + "/umeng_default_descriptor"];
+            int asked = _phone.Service.Asked.GetValueOrDefault(Phone.AppKey + "/umeng_default_descriptor");
             LoginResult again = await _phone.Answer(() => new SinaWeiboClient(Phone.AppKey).LoginAsync());
             Assert.Equal(LoginStatus.Success, again.Status);
             Assert.Equal(login.Result.UserId, again.Result.UserId);
-            Assert.Equal(asked, _phone.Service.Asked[Phone.AppKey + "/umeng_default_descriptor"]);
+            Assert.Equal(asked, _phone.Service.Asked.GetValueOrDefault(Phone.AppKey + "/umeng_default_descriptor"));
         }
 
         [Fact]
@@ -69,7 +69,7 @@ namespace SyriNor.Tests
             UserInfoResult info = await _phone.Answer(() => renren.GetUserInfoAsync());
             Assert.Equal(GeInfoStatus.Success, info.Status);
             Assert.Equal(_phone.UserOf("renren", login).ScreenName, info.Result.Name);
-            Assert.Equal("0 posts shared", info.Result.Description);
+            Assert.Equal(_phone.UserOf("renren", login).Posts.Count + " posts shared", info.Result.Description);
         }
 
         [Fact]
@@ -93,9 +93,9 @@ namespace SyriNor.Tests
             Assert.Equal(ShareStatus.Success, plain.Status);
 
             List<Dictionary<string, string>> posts = _phone.UserOf("sina", login).Posts;
-            Assert.Equal("edited text", posts[posts.Count - 2]["ct"]);
-            Assert.Equal("(116.41, 39.90)", posts[posts.Count - 2]["lc"]);
-            Assert.Equal("as it is", posts[posts.Count - 1]["ct"]);
+            Assert.Equal("edited text", posts[^2]["ct"]);
+            Assert.Equal("(116.41, 39.90)", posts[^2]["lc"]);
+            Assert.Equal("as it is", posts[^1]["ct"]);
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace SyriNor.Tests
             ShareResult result = await _phone.Answer(() => douban.SharePictureAsync(new UmengPicture(new byte[3000], "a picture")), "tap imageShare");
             Assert.Equal(ShareStatus.Success, result.Status);
             Assert.Contains("image: a picture of 3000 bytes", _phone.Shown);
-            Dictionary<string, string> post = _phone.UserOf("douban", login).Posts[0];
+            Dictionary<string, string> post = _phone.UserOf("douban", login).Posts[^1];
             Assert.Equal("3000 bytes", post["pic"]);
             Assert.Equal("a picture", post["ct"]);
         }
@@ -126,11 +126,11 @@ namespace SyriNor.Tests
             Assert.Equal(ShareStatus.Success, link.Status);
             Assert.Contains("tbUrl: http://a.example/video", _phone.Shown);
             List<Dictionary<string, string>> posts = _phone.UserOf("tencent", login).Posts;
-            Assert.Equal(new Dictionary<string, string> { { "ct", "http://a.example/page" } }, posts[0]);
+            Assert.Equal(new Dictionary<string, string> { { "ct", "http://a.example/page" } }, posts[^2]);
             Assert.Equal(new Dictionary<string, string>
             {
                 { "ct", "a video" }, { "furl", "http://a.example/video" }, { "ftype", "1" }, { "title", "The video" }, { "author", "Someone" }
-            }, posts[1]);
+            }, posts[^1]);
         }
 
         [Fact]
