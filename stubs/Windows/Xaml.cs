@@ -236,7 +236,6 @@ namespace Windows.UI.Xaml
                 if (name == "Name" && attribute.Name.NamespaceName == XamlNamespace)
                 {
                     element.Name = attribute.Value;
-                    page.Names[attribute.Value] = element;
                 }
                 else if (handler != null)
                 {
@@ -356,7 +355,6 @@ namespace Windows.UI.Xaml.Controls
 {
     public class Page : UIElement
     {
-        internal readonly Dictionary<string, UIElement> Names = new Dictionary<string, UIElement>();
         internal readonly List<UIElement> Elements = new List<UIElement>();
         internal readonly List<Binding> Bindings = new List<Binding>();
         private object _dataContext;
@@ -378,8 +376,7 @@ namespace Windows.UI.Xaml.Controls
 
         public object FindName(string name)
         {
-            UIElement element;
-            return Names.TryGetValue(name, out element) ? element : null;
+            return Elements.FirstOrDefault(e => e.Name == name);
         }
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e)
