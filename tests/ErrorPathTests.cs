@@ -19,13 +19,16 @@ namespace SyriNor.Tests
         }
 
         [Fact]
-        public async Task SignInEndsCanceledOnBackDeniedOnDoubanRefusalAndErrorWhenThePageFails()
+        public async Task SignInEndsCanceledOnBackEvenAfterARefusalDeniedOnDoubanRefusalAndErrorWhenThePageFails()
         {
             var douban = new DoubanClient(Phone.AppKey);
             await douban.LogoutAsync();
 
             LoginResult back = await _phone.Answer(() => douban.LoginAsync(), "back");
             LoginResult deny = await _phone.Answer(() => douban.LoginAsync(), "click authWeb Deny");
+            var renren = new RenrenClient(Phone.AppKey);
+            await renren.LogoutAsync();
+            LoginResult refused = await _phone.Answer(() => renren.LoginAsync(), "click authWeb Deny", "back", "back");
             _phone.Connect(false);
             LoginResult failed;
             try
@@ -42,6 +45,8 @@ namespace SyriNor.Tests
             Assert.Equal(LoginStatus.Error, failed.Status);
             Assert.Equal(14, failed.Error.Code);
             Assert.False(await douban.CheckLoggedin());
+            Assert.Equal(LoginStatus.UserCanceled, refused.Status);
+            Assert.False(await renren.CheckLoggedin());
         }
 
         [Fact]

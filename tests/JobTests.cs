@@ -194,6 +194,8 @@ namespace SyriNor.Tests
             LocalSettingsHelper.Put("name", "text");
             LocalSettingsHelper.Acc("name", 1);
             Assert.Equal("text", LocalSettingsHelper.Get<string>("name"));
+            LocalSettingsHelper.Put("list", new List<int> { 1, 2 });
+            Assert.False(LocalSettingsHelper.Contains("list"));
 
             LocalSettingsHelper.Remove("minutes");
             Assert.False(LocalSettingsHelper.Contains("minutes"));

@@ -118,9 +118,11 @@ namespace ShareService
                     return Results.Redirect("http://oauth.callback.example/?uid=" + user.Uid + "&access_key=" + user.AccessKey
                         + "&access_secret=" + user.AccessSecret);
                 }
-                return Results.Redirect(via == "douban"
-                    ? "http://sns.social.example/douban/callback?error=access_denied"
-                    : "http://oauth.callback.example/?error=access_denied");
+                // Only grants go to the callback: a refusal stays on the sign-in host, except
+                // Douban's, which has its own refusal address.
+                return via == "douban"
+                    ? Results.Redirect("http://sns.social.example/douban/callback?error=access_denied")
+                    : Page("Sign-in", "<p>You refused the sign-in.</p>");
             }
             if (get && (address == "oauth.callback.example/" || address == "sns.social.example/douban/callback"))
             {

@@ -1,6 +1,7 @@
 // Stand-in of the Windows Runtime's storage: the local folder is a real folder on this machine
 // (WINRT_LOCAL_FOLDER names it; default ./LocalState), and each call has finished when its task is
-// handed back. LocalSettings is a dictionary kept for the life of the process.
+// handed back. LocalSettings is kept in memory for the life of the process and holds only the simple
+// types the store can hold.
 using System;
 using System.IO;
 using System.Threading.Tasks;
