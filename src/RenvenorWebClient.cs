@@ -148,7 +148,7 @@ namespace SyriNor
                 UserInfoEntity entity = await request.Send();
                 if (entity != null)
                 {
-                    res.Status = entity.st == 5014 ? GeInfoStatus.Error : GeInfoStatus.Success;
+                    res.Status = entity.st == 5014 || entity.data == null ? GeInfoStatus.Error : GeInfoStatus.Success;
                     if (res.Status == GeInfoStatus.Success)
                     {
                         UserInfo data = new UserInfo();

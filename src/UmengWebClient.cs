@@ -125,10 +125,18 @@ namespace SyriNor
             try
             {
                 // LoginAsync records its own "Login" item, so one profile fetch records two
-                // statistics items. Its Result is handed to GetUserInfo without checking its
-                // Status.
+                // statistics items. A login that did not succeed ends the fetch with its status
+                // and error.
                 var loginResult = await this.LoginAsync();
-                await this.GetUserInfo(result, loginResult.Result);
+                if (loginResult.Status == LoginStatus.Success)
+                {
+                    await this.GetUserInfo(result, loginResult.Result);
+                }
+                else
+                {
+                    result.Status = loginResult.Status == LoginStatus.UserCanceled ? GeInfoStatus.UserCanceled : GeInfoStatus.Error;
+                    result.Error = loginResult.Error;
+                }
             }
             catch (Exception e)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Threading.Tasks;
 using SyriNor.Business;
@@ -70,6 +71,10 @@ namespace SyriNor.Tests
             Assert.Equal(GeInfoStatus.Success, info.Status);
             Assert.Equal(_phone.UserOf("renren", login).ScreenName, info.Result.Name);
             Assert.Equal(_phone.UserOf("renren", login).Posts.Count + " posts shared", info.Result.Description);
+
+            await renren.LogoutAsync();
+            UserInfoResult canceled = await _phone.Answer(() => renren.GetUserInfoAsync(), "back");
+            Assert.Equal(GeInfoStatus.UserCanceled, canceled.Status);
         }
 
         [Fact]
@@ -78,6 +83,8 @@ namespace SyriNor.Tests
             var sina = new SinaWeiboClient(Phone.AppKey);
             LoginResult login = await _phone.SignIn(sina);
             Environment.SetEnvironmentVariable("WINRT_GEOPOSITION", "116.4074,39.9042");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 ShareResult edited = await _phone.Answer(() => sina.ShareTextAsync(new UmengText("first draft")),
@@ -88,6 +95,7 @@ namespace SyriNor.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("WINRT_GEOPOSITION", null);
+                CultureInfo.CurrentCulture = culture;
             }
             ShareResult plain = await _phone.Answer(() => sina.ShareTextAsync(new UmengText("as it is"), false));
             Assert.Equal(ShareStatus.Success, plain.Status);

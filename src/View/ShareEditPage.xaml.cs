@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Windows.Devices.Geolocation;
 using Windows.Foundation;
@@ -167,11 +168,11 @@ namespace SyriNor.View
 
                 Geoposition geoposition = await locator.GetGeopositionAsync(maximumAge, timeout);
                 double longitude = geoposition.Coordinate.Point.Position.Longitude;
-                // Rounded to two decimals, so 116.4074 becomes "116.40"; this rounded text is what
-                // goes to the broker.
-                string x = longitude.ToString("0.00");
+                // Rounded to two decimals with a dot whatever the culture, so 116.4074 becomes
+                // "116.41"; this rounded text is what goes to the broker.
+                string x = longitude.ToString("0.00", CultureInfo.InvariantCulture);
                 double latitude = geoposition.Coordinate.Point.Position.Latitude;
-                string y = latitude.ToString("0.00");
+                string y = latitude.ToString("0.00", CultureInfo.InvariantCulture);
                 string location = string.Format("({0},{1})", new object[] { x, y });
                 tbLocation.Text = location;
 
