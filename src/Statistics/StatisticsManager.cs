@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using SyriNor.Business;
 using SyriNor.Net.Common;
@@ -16,6 +17,8 @@ namespace SyriNor.Statistics
     {
         const string KEY_STATISTICS = "UmengSocialStatistics";
         const string STATISTICS_FILE = "UmengSocialStatistics.bin";
+        // One call at a time reads, deletes and writes the file, so no call's counts are lost.
+        static readonly SemaphoreSlim FileLock = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// 缓存到本地
@@ -23,6 +26,7 @@ namespace SyriNor.Statistics
         /// <param name="item"></param>
         public static async Task Cache(StatisticsItem item)
         {
+            await FileLock.WaitAsync();
             try
             {
                 if (item == null)
@@ -68,6 +72,10 @@ namespace SyriNor.Statistics
             {
                 DebugUtil.Log(ex);
             }
+            finally
+            {
+                FileLock.Release();
+            }
         }
 
         public static async Task Add(StatisticsItem item)
@@ -78,6 +86,7 @@ namespace SyriNor.Statistics
             {
                 #region 统计数据上传
 
+                await FileLock.WaitAsync();
                 try
                 {
                     if (item == null)
@@ -123,14 +132,14 @@ namespace SyriNor.Statistics
                     // to the retry save below.
                     try
                     {
-                        System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
-                        System.Net.Http.MultipartFormDataContent formContent = new System.Net.Http.MultipartFormDataContent();
+                        using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+                        using System.Net.Http.MultipartFormDataContent formContent = new System.Net.Http.MultipartFormDataContent();
                         foreach (var parameter in parameters)
                         {
                             formContent.Add(new System.Net.Http.StringContent(parameter.Value as string), parameter.Key);
                         }
 
-                        var response = await client.PostAsync(new Uri(uploadUrl, UriKind.Absolute), formContent);
+                        using var response = await client.PostAsync(new Uri(uploadUrl, UriKind.Absolute), formContent);
                         response.EnsureSuccessStatusCode();
 
                         responseContent = await response.Content.ReadAsStringAsync();
@@ -161,6 +170,10 @@ namespace SyriNor.Statistics
                 catch(Exception ex)
                 {
                     DebugUtil.Log(ex);
+                }
+                finally
+                {
+                    FileLock.Release();
                 }
 
                 #endregion

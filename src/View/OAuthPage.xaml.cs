@@ -201,6 +201,14 @@ namespace SyriNor.View
             catch (Exception ex_FD)
             {
                 DebugUtil.Log(ex_FD);
+                this.responseUrl = "";
+                this.responseHtml = "";
+                this.responseStatus = WebAuthenticationStatus.Error;
+                this.authenticationFinished = true;
+                if (this.NavigationService.CanGoBack)
+                {
+                    this.NavigationService.GoBack();
+                }
             }
         }
 

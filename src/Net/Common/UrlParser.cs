@@ -27,6 +27,10 @@ namespace SyriNor.Net.Common
                         var pairs = array.Skip(1).Select(s =>
                         {
                             int indexOfEqualSign = s.IndexOf('=');
+                            if (indexOfEqualSign < 0)
+                            {
+                                return new KeyValuePair<string, string>(Uri.UnescapeDataString(s), "");
+                            }
                             return new KeyValuePair<string, string>(
                                 Uri.UnescapeDataString(s.Substring(0, indexOfEqualSign)),
                                 Uri.UnescapeDataString(s.Substring(indexOfEqualSign + 1)));
@@ -36,7 +40,7 @@ namespace SyriNor.Net.Common
 
                         foreach (var pair in pairs)
                         {
-                            paramDic.Add(pair.Key, pair.Value);
+                            paramDic[pair.Key] = pair.Value;
                         }
                     }
 
