@@ -47,12 +47,12 @@ namespace SyriNor
 
                     if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                     {
-                        var _client = chooseResult.SelectedClient;
-                        if (_client != null)
+                        var client = chooseResult.SelectedClient;
+                        if (client != null)
                         {
                             // The chosen client's result replaces this one whole, so its status
                             // and error come back unchanged.
-                            result = await _client.LoginAsync();
+                            result = await client.LoginAsync();
                         }
                     }
                     else if (chooseResult.ChooseStatus == ChoosePlatformStatus.UserCanceled)
@@ -89,10 +89,10 @@ namespace SyriNor
 
                     if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                     {
-                        var _client = chooseResult.SelectedClient;
-                        if (_client != null)
+                        var client = chooseResult.SelectedClient;
+                        if (client != null)
                         {
-                            result = await _client.LogoutAsync();
+                            result = await client.LogoutAsync();
                         }
                     }
                     else if (chooseResult.ChooseStatus == ChoosePlatformStatus.UserCanceled)
@@ -130,10 +130,10 @@ namespace SyriNor
 
                     if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                     {
-                        var _client = chooseResult.SelectedClient;
-                        if (_client != null)
+                        var client = chooseResult.SelectedClient;
+                        if (client != null)
                         {
-                            result = await _client.GetUserInfoAsync();
+                            result = await client.GetUserInfoAsync();
                         }
                     }
                     else if (chooseResult.ChooseStatus == ChoosePlatformStatus.UserCanceled)
@@ -220,24 +220,24 @@ namespace SyriNor
 
                 if (chooseResult.ChooseStatus == ChoosePlatformStatus.Completed)
                 {
-                    var _client = chooseResult.SelectedClient;
-                    if (_client != null)
+                    var client = chooseResult.SelectedClient;
+                    if (client != null)
                     {
                         // Taken before sharing, so the platform id is known even if the share
                         // throws.
-                        platform = _client.PlatformId;
+                        platform = client.PlatformId;
 
                         if (data is UmengText)
                         {
-                            result = await _client.ShareTextAsync(data as UmengText, isEditable);
+                            result = await client.ShareTextAsync(data as UmengText, isEditable);
                         }
                         else if (data is UmengPicture)
                         {
-                            result = await _client.SharePictureAsync(data as UmengPicture, isEditable);
+                            result = await client.SharePictureAsync(data as UmengPicture, isEditable);
                         }
                         else if (data is UmengLink)
                         {
-                            result = await _client.ShareLinkAsync(data as UmengLink, isEditable);
+                            result = await client.ShareLinkAsync(data as UmengLink, isEditable);
                         }
                     }
                 }

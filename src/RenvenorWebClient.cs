@@ -293,10 +293,10 @@ namespace SyriNor
         {
             if (loc != null && !string.IsNullOrEmpty(loc.Longitude) && !string.IsNullOrEmpty(loc.Latitude))
             {
-                string jsonStr = string.Format("({0}, {1})", loc.Longitude, loc.Latitude);
-                if (!string.IsNullOrEmpty(jsonStr))
+                string location = string.Format("({0}, {1})", loc.Longitude, loc.Latitude);
+                if (!string.IsNullOrEmpty(location))
                 {
-                    dic.Add("lc", jsonStr);
+                    dic.Add("lc", location);
                 }
             }
         }

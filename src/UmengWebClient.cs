@@ -186,11 +186,11 @@ namespace SyriNor
                 {
                     if (isEditable)
                     {
-                        var editeResult = await ShareEditBroker.EditContentAsync(data);
-                        if (editeResult.EditStatus != ShareEditStatus.Completed)
+                        var editResult = await ShareEditBroker.EditContentAsync(data);
+                        if (editResult.EditStatus != ShareEditStatus.Completed)
                         {
                             shareResult.Status =
-                                editeResult.EditStatus == ShareEditStatus.UserCanceled
+                                editResult.EditStatus == ShareEditStatus.UserCanceled
                                     ? ShareStatus.UserCanceled
                                     : ShareStatus.Error;
                             // Returns before the platform share and before the caller records

@@ -14,10 +14,10 @@ namespace SyriNor.Net
         private string _appKey;
         private string _platform;
         private string _userId;
-        public GetUserInfoRequest(string appKey, string plarformId, string userId)
+        public GetUserInfoRequest(string appKey, string platformId, string userId)
         {
             this._appKey = appKey;
-            this._platform = plarformId;
+            this._platform = platformId;
             this._userId = userId;
             this._httpClient = new HttpClient();
         }

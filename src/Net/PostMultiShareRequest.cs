@@ -43,7 +43,7 @@ namespace SyriNor.Net
                 // merged in below, so each send carries its own time.
                 BaseData.Current.Update("17");
                 BaseData.Current.AppKey = _appKey;
-                MultipartFormDataContent w = new MultipartFormDataContent();
+                MultipartFormDataContent formContent = new MultipartFormDataContent();
                 if (shareDic != null && shareDic.Count > 0)
                 {
                     // Attach adds only device keys the caller has not set, so caller values win.
@@ -52,7 +52,7 @@ namespace SyriNor.Net
                     foreach (var item in shareDic)
                     {
                         // A null value throws here, and the whole send then returns null.
-                        w.Add(new StringContent(item.Value.ToString()), item.Key);
+                        formContent.Add(new StringContent(item.Value.ToString()), item.Key);
                     }
                 }
                 // The photo part is added only when there is data and a file name. It is always
@@ -60,7 +60,7 @@ namespace SyriNor.Net
                 if (fileData != null && fileData.Length > 0 && !string.IsNullOrEmpty(fileName))
                 {
                     var content = new ByteArrayContent(fileData);
-                    w.Add(content, fileName);
+                    formContent.Add(content, fileName);
                     content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("image/jpeg");
                     content.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data");
                     content.Headers.ContentDisposition.Name = "pic";
@@ -72,7 +72,7 @@ namespace SyriNor.Net
                 string uri = string.Format(multiShareUrl, _appKey, BaseData.Current.EntityKey);
 
                 DebugUtil.Log(shareDic, "share request:");
-                HttpResponseMessage response = await _httpClient.PostAsync(new Uri(uri, UriKind.Absolute), w) ;
+                HttpResponseMessage response = await _httpClient.PostAsync(new Uri(uri, UriKind.Absolute), formContent) ;
                 response.EnsureSuccessStatusCode();
 
                 string str = await (response.Content).ReadAsStringAsync();

@@ -186,10 +186,10 @@ namespace SyriNor.View
             {
                 // Throws when the selection is cleared and nothing is added; that is then reported
                 // as Error.
-                ClientViewModel selectedUT = e.AddedItems[0] as ClientViewModel;
-                if (selectedUT != null)
+                ClientViewModel selectedModel = e.AddedItems[0] as ClientViewModel;
+                if (selectedModel != null)
                 {
-                    _selectedClient = selectedUT.Client;
+                    _selectedClient = selectedModel.Client;
                 }
 
                 // Completed is set even when the added item is not a ClientViewModel, leaving the

@@ -25,9 +25,9 @@ namespace SyriNor.View
                 HardwareButtons.BackPressed += HardwareButtons_BackPressed;
                 authWeb.NavigationCompleted += this.authWeb_NavigationCompleted;
             }
-            catch (Exception ex_2F)
+            catch (Exception ex)
             {
-                DebugUtil.Log(ex_2F);
+                DebugUtil.Log(ex);
                 this.responseUrl = "";
                 this.responseHtml = "";
                 this.responseStatus = WebAuthenticationStatus.Error;
@@ -64,9 +64,9 @@ namespace SyriNor.View
                     authWeb.Source = WebAuthenticationBroker.LoginUri;
                 }
             }
-            catch (Exception ex_AE)
+            catch (Exception ex)
             {
-                DebugUtil.Log(ex_AE);
+                DebugUtil.Log(ex);
                 this.responseUrl = "";
                 this.responseHtml = "";
                 this.responseStatus = WebAuthenticationStatus.Error;
@@ -94,9 +94,9 @@ namespace SyriNor.View
                 this.authenticationFinished = false;
                 WebAuthenticationBroker.OnAuthenticationFinished(this.responseUrl, this.responseHtml, this.responseStatus, this.responseErrorDetail);
             }
-            catch (Exception ex_52)
+            catch (Exception ex)
             {
-                DebugUtil.Log(ex_52);
+                DebugUtil.Log(ex);
                 this.responseUrl = "";
                 this.responseHtml = "";
                 this.responseStatus = WebAuthenticationStatus.Error;
@@ -123,9 +123,9 @@ namespace SyriNor.View
                     this.authenticationFinished = true;
                 }
             }
-            catch (Exception ex_73)
+            catch (Exception ex)
             {
-                DebugUtil.Log(ex_73);
+                DebugUtil.Log(ex);
                 this.responseUrl = "";
                 this.responseHtml = "";
                 this.responseStatus = WebAuthenticationStatus.Error;
@@ -198,9 +198,9 @@ namespace SyriNor.View
                     }
                 }
             }
-            catch (Exception ex_FD)
+            catch (Exception ex)
             {
-                DebugUtil.Log(ex_FD);
+                DebugUtil.Log(ex);
                 this.responseUrl = "";
                 this.responseHtml = "";
                 this.responseStatus = WebAuthenticationStatus.Error;
