@@ -162,14 +162,11 @@ namespace SyriNor
                 // The platform id is returned alongside the result but not passed on to the caller
                 // here.
                 Tuple<ShareResult, String> tuple = await ShareData(text, isEditable);
-                ShareResult result = tuple.Item1;
-                var platform = tuple.Item2;
-                return result;
+                return tuple.Item1;
             }
             else
             {
-                var result = new ShareResult { Status = ShareStatus.Error, Error = UmengErrorManager.NO_CLIENTS };
-                return result;
+                return new ShareResult { Status = ShareStatus.Error, Error = UmengErrorManager.NO_CLIENTS };
             }
         }
 
@@ -178,14 +175,11 @@ namespace SyriNor
             if (CheckClients())
             {
                 Tuple<ShareResult, String> tuple = await ShareData(picture, isEditable);
-                ShareResult result = tuple.Item1;
-                var platform = tuple.Item2;
-                return result;
+                return tuple.Item1;
             }
             else
             {
-                var result = new ShareResult { Status = ShareStatus.Error, Error = UmengErrorManager.NO_CLIENTS };
-                return result;
+                return new ShareResult { Status = ShareStatus.Error, Error = UmengErrorManager.NO_CLIENTS };
             }
         }
 
@@ -194,14 +188,11 @@ namespace SyriNor
             if (CheckClients())
             {
                 Tuple<ShareResult, String> tuple = await ShareData(link, isEditable);
-                ShareResult result = tuple.Item1;
-                var platform = tuple.Item2;
-                return result;
+                return tuple.Item1;
             }
             else
             {
-                var result = new ShareResult { Status = ShareStatus.Error, Error = UmengErrorManager.NO_CLIENTS };
-                return result;
+                return new ShareResult { Status = ShareStatus.Error, Error = UmengErrorManager.NO_CLIENTS };
             }
         }
 

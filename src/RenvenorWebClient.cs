@@ -32,8 +32,7 @@ namespace SyriNor
                 {
                     if (await CheckLoggedin())
                     {
-                        LoginResult tempResult = result;
-                        tempResult.Result = (await OAuthManager.GetInstance())[PlatformId];
+                        result.Result = (await OAuthManager.GetInstance())[PlatformId];
                         result.Status = LoginStatus.Success;
                     }
                     else
@@ -58,8 +57,7 @@ namespace SyriNor
             ActionBarManager manager = await ActionBarManager.GetInstance();
             if (manager.HasKey("umeng_default_descriptor"))
             {
-                ActionBarManager m = await ActionBarManager.GetInstance();
-                actionBar = m["umeng_default_descriptor"];
+                actionBar = manager["umeng_default_descriptor"];
                 BaseData.Current.Uid = actionBar.uid;
                 BaseData.Current.EntityKey = actionBar.ek;
             }
@@ -69,8 +67,7 @@ namespace SyriNor
                 actionBar = await request.Send();
                 if (actionBar != null)
                 {
-                    ActionBarManager m = await ActionBarManager.GetInstance();
-                    m.AddOrUpdate("umeng_default_descriptor", actionBar);
+                    manager.AddOrUpdate("umeng_default_descriptor", actionBar);
                     BaseData.Current.Uid = actionBar.uid;
                     BaseData.Current.EntityKey = actionBar.ek;
                 }
@@ -82,8 +79,7 @@ namespace SyriNor
         {
             return Task.Run<Uri>(() => 
             {
-                string op = "10";
-                BaseData.Current.Update(op);
+                BaseData.Current.Update("10");
 
                 string url = string.Format("http://log.sharelog.example/share/auth/{0}/{1}?via={2}&", _umengAppKey, BaseData.Current.EntityKey, PlatformId.ToLower());
                 url += BaseData.Current.ToParam();

@@ -88,7 +88,7 @@ namespace SyriNor
             var manager = await OAuthManager.GetInstance();
             if (manager.CheckAuthorized(this.PlatformId))
             {
-                hasLogout = await (await OAuthManager.GetInstance()).Remove(this.PlatformId);
+                hasLogout = await manager.Remove(this.PlatformId);
             }
             await StatisticsManager.Add(new StatisticsItem(this.PlatformId, "Logout", hasLogout.ToString()));
             return hasLogout;

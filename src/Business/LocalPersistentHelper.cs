@@ -26,9 +26,7 @@ namespace SyriNor.Business
 
                 // ReplaceExisting empties the old file first, so a shorter document never leaves
                 // stale bytes of a longer one behind.
-                StorageFile storageFile = await storageFolder.CreateFileAsync(fileName, CreationCollisionOption.ReplaceExisting);
-
-                StorageFile file = storageFile;
+                StorageFile file = await storageFolder.CreateFileAsync(fileName, CreationCollisionOption.ReplaceExisting);
 
                 using (var fsStream = await file.OpenAsync(FileAccessMode.ReadWrite))
                 {
@@ -86,9 +84,7 @@ namespace SyriNor.Business
 
 
                 // Throws if the file is absent, which the empty catch turns into a silent no-op.
-                StorageFile storageFile = await storageFolder.GetFileAsync(fileName);
-
-                StorageFile file = storageFile;
+                StorageFile file = await storageFolder.GetFileAsync(fileName);
 
                 await file.DeleteAsync();
             }
