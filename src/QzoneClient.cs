@@ -16,37 +16,37 @@ namespace SyriNor
             get { return PlatformIdManager.Qzone; }
         }
 
-        public async override Task<ShareResult> ShareTextAsync(SyriNor.UmengText text, bool isEditable = true)
+        public async override Task<ShareResult> ShareTextAsync(UmengText text, bool isEditable = true)
         {
-            return await Task.Run(new Func<ShareResult>(() =>
+            return await Task.Run(() =>
             {
                 return new ShareResult()
                 {
                     Status = ShareStatus.Unsupported
                 };
-            }));
+            });
         }
 
-        public async override Task<ShareResult> SharePictureAsync(SyriNor.UmengPicture picture, bool isEditable = true)
+        public async override Task<ShareResult> SharePictureAsync(UmengPicture picture, bool isEditable = true)
         {
-            return await Task.Run(new Func<ShareResult>(() =>
+            return await Task.Run(() =>
             {
                 return new ShareResult()
                 {
                     Status = ShareStatus.Unsupported
                 };
-            }));
+            });
         }
 
-        public async override Task<ShareResult> ShareLinkAsync(SyriNor.UmengLink link, bool isEditable = true)
+        public async override Task<ShareResult> ShareLinkAsync(UmengLink link, bool isEditable = true)
         {
-            return await Task.Run(new Func<ShareResult>(() =>
+            return await Task.Run(() =>
             {
                 return new ShareResult()
                 {
                     Status = ShareStatus.Unsupported
                 };
-            }));
+            });
         }
     }
 }

@@ -48,7 +48,7 @@ namespace SyriNor.Net
             }
             catch (Exception e)
             {
-                DebugUtil.Log(e);;
+                DebugUtil.Log(e);
             }
 
             return userInfoEntity;

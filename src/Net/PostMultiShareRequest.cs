@@ -75,10 +75,10 @@ namespace SyriNor.Net
                 HttpResponseMessage response = await _httpClient.PostAsync(new Uri(uri, UriKind.Absolute), formContent) ;
                 response.EnsureSuccessStatusCode();
 
-                string str = await (response.Content).ReadAsStringAsync();
+                string str = await response.Content.ReadAsStringAsync();
                 DebugUtil.Log(str, "share response:");
                 if (!string.IsNullOrEmpty(str))
-                    result = Net.Common.JSON.Deserialize(str, typeof(SharedEntity)) as SharedEntity;
+                    result = JSON.Deserialize(str, typeof(SharedEntity)) as SharedEntity;
             }
             catch (Exception e)
             {

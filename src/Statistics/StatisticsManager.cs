@@ -152,7 +152,7 @@ namespace SyriNor.Statistics
                     CommonEntity result = JSON.Deserialize(responseContent, typeof(CommonEntity)) as CommonEntity;
                     // Only a parsed reply with st equal to 200 counts as success; then nothing is
                     // saved, so the uploaded counts are cleared.
-                    if (!string.IsNullOrEmpty(responseContent) && result != null && ((CommonEntity)result).st == 200)
+                    if (!string.IsNullOrEmpty(responseContent) && result != null && result.st == 200)
                     {
 
                     }

@@ -83,7 +83,7 @@ namespace SyriNor.View
                     {
                         // Longitude comes first, e.g. "(116.40,39.90)", the same order as the
                         // located text below.
-                        string location = string.Format("({0},{1})", new object[] { loc.Longitude, loc.Latitude });
+                        string location = string.Format("({0},{1})", loc.Longitude, loc.Latitude);
                         tbLocation.Text = location;
                     }
                 }
@@ -173,7 +173,7 @@ namespace SyriNor.View
                 string x = longitude.ToString("0.00", CultureInfo.InvariantCulture);
                 double latitude = geoposition.Coordinate.Point.Position.Latitude;
                 string y = latitude.ToString("0.00", CultureInfo.InvariantCulture);
-                string location = string.Format("({0},{1})", new object[] { x, y });
+                string location = string.Format("({0},{1})", x, y);
                 tbLocation.Text = location;
 
                 if (ShareEditBroker.Data != null)

@@ -150,11 +150,11 @@ namespace SyriNor.Net.Request
             }
             if (!string.IsNullOrEmpty(this.AppKey))
             {
-                str.Append(string.Format("{0}={1}&", "ak", Uri.EscapeDataString((this.AppKey))));
+                str.Append(string.Format("{0}={1}&", "ak", Uri.EscapeDataString(this.AppKey)));
             }
             if (!string.IsNullOrEmpty(this.EntityKey))
             {
-                str.Append(string.Format("{0}={1}&", "ek", Uri.EscapeDataString((this.EntityKey))));
+                str.Append(string.Format("{0}={1}&", "ek", Uri.EscapeDataString(this.EntityKey)));
             }
             // Time and Type are value types, so dt and tp are always written, even as zero. tp
             // comes last and has no trailing '&'.
@@ -218,11 +218,11 @@ namespace SyriNor.Net.Request
             }
             if (!string.IsNullOrEmpty(this.AppKey))
             {
-                dic.Add("ak", (this.AppKey));
+                dic.Add("ak", this.AppKey);
             }
             if (!string.IsNullOrEmpty(this.EntityKey))
             {
-                dic.Add("ek", (this.EntityKey));
+                dic.Add("ek", this.EntityKey);
             }
             dic.Add("tp", this.Type.ToString());
             return dic;
